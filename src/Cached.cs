@@ -16,7 +16,7 @@ public class Cached : MonoBehaviour {
 	
 	}
 
-	void Destroy()
+	void OnDestroy()
 	{
 		// this is in case something happens to an object.. it can forget it
 		// so there's no errors.

@@ -143,8 +143,7 @@ public class ChompZoneTrigger : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other)
 	{
-		// This test lets inBelly reach maxInBelly + 1 before bites stop.
-		if (inBelly > maxInBelly)
+		if (inBelly >= maxInBelly)
 		{
 			return;
 		}

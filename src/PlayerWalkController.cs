@@ -97,6 +97,7 @@ public class PlayerWalkController : MonoBehaviour {
 	void FixedUpdatePlayerControllable()
 	{
 		sneaking = Input.GetButton("Fire3");
+		PlayerStats.crouching = sneaking;
 
 		float deltaX = Input.GetAxis("Horizontal");
 		float deltaZ = Input.GetAxis("Vertical");

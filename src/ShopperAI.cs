@@ -60,6 +60,7 @@ public class ShopperAI : MonoBehaviour {
 		// Starting target is the spawn point, so the shopper holds still until the first check.
 		navPosition = transform.position;
 		player = GameObject.FindWithTag("Player").transform;
+		InitNavPoints();
 	}
 
 	/// <summary>

@@ -6,14 +6,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Builds objects as a scene load does (inactive, fields set, then activated) and runs frames.
+/// Builds objects with the example's Store, as the game's scene holds them, and runs frames.
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
 	protected SceneTest()
 	{
-		Engine.Clear();
-		Cached.Clear();
+		Dispose();
+		PlayerStats.Reset();
 		UnityEngine.Random.InitState(7);
 	}
 
@@ -21,22 +21,6 @@ public abstract class SceneTest : IDisposable
 	{
 		Engine.Clear();
 		Cached.Clear();
-	}
-
-	// A root starts inactive; a child sits under its parent.
-	protected static GameObject Make(string name, Transform parent = null, Vector3 position = default)
-	{
-		var go = new GameObject(name);
-		go.transform.position = position;
-		if (parent == null)
-		{
-			go.SetActive(false);
-		}
-		else
-		{
-			go.transform.SetParent(parent);
-		}
-		return go;
 	}
 
 	protected static void Run(int frames, params KeyCode[] keys)
@@ -55,8 +39,41 @@ public abstract class SceneTest : IDisposable
 		}
 	}
 
+	// Presses and releases a key, a frame each.
+	protected static void Press(KeyCode key, int times = 1)
+	{
+		for (int i = 0; i < times; i++)
+		{
+			Run(1, key);
+			Run(1);
+		}
+	}
+
 	protected static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
 	{
 		Assert.True(Vector3.Distance(expected, actual) < within, $"expected {expected}, was {actual}");
 	}
+
+	protected static GameObject Camera()
+	{
+		GameObject pivot = Store.Make("Pivot");
+		GameObject camera = Store.MainCamera(pivot.transform);
+		pivot.SetActive(true);
+		return camera;
+	}
+
+	/// <summary>
+	/// The player on the floor, woken the game's way: BreakFree past its threshold.
+	/// </summary>
+	protected static GameObject AwakePlayer(Vector3 position = default)
+	{
+		Store.Floor();
+		Camera();
+		GameObject player = Store.Player(position);
+		player.GetComponent<BreakFree>().hits = 1000;
+		Run(2);
+		return player;
+	}
+
+	protected static Animator Anim(GameObject go) => go.transform.FindChild("Model").GetComponent<Animator>();
 }

@@ -163,7 +163,7 @@ namespace UnityEngine
 				Vector3 p = agent.transform.position, to = agent.destination - p;
 				to.y = 0;
 				agent.transform.position = p + Vector3.MoveTowards(Vector3.zero, to, agent.speed * dt);
-				if (agent.updateRotation && to.magnitude > 1e-3f)
+				if (agent.updateRotation && to.magnitude > 1e-3f && agent.speed > 0)
 				{
 					agent.transform.rotation = Quaternion.LookRotation(to);
 				}

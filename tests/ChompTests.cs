@@ -31,8 +31,9 @@ public class ChompTests : SceneTest
 		int hung = 0;
 		foreach (StartEndRange range in new[] { zone.shirtsRange, zone.pantsRange, zone.shoesRange }.SelectMany(r => r))
 		{
-			foreach (Transform hanger in range.startTransform)
+			for (int i = 0; i < range.startTransform.childCount; i++)
 			{
+				Transform hanger = range.startTransform.GetChild(i);
 				if (hanger != range.endTransform)
 				{
 					hung++;

@@ -18,9 +18,7 @@ namespace UnityEngine
 
 		T Get<T>(int id) => parameters.TryGetValue(id, out object v) ? (T)v : default;
 		public float GetFloat(string name) => Get<float>(StringToHash(name));
-		public float GetFloat(int id) => Get<float>(id);
 		public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { parameters[id] = value; }
 
 		// Damped: eases toward the value over about dampTime.
 		public void SetFloat(int id, float value, float dampTime, float deltaTime)

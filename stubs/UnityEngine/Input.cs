@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None, Space, Escape, Return, A, D, L, S, W, LeftShift, RightShift, LeftControl, UpArrow, DownArrow, LeftArrow, RightArrow
+		None, Space, Escape, A, D, L, S, W, LeftShift, RightShift, LeftControl, UpArrow, DownArrow, LeftArrow, RightArrow
 	}
 
 	public static class Input

@@ -198,7 +198,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal List<Transform> children = new List<Transform>();
 		Transform parentTransform;
@@ -241,7 +241,6 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public Transform FindChild(string name) => children.FirstOrDefault(c => c.name == name);
-		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
 		// Keeps the world pose, as Unity does.

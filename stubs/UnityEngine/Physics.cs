@@ -28,7 +28,7 @@ namespace UnityEngine
 
 	public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
 
-	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
+	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112 }
 
 	public class Collider : Component
 	{

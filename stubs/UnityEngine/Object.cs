@@ -89,7 +89,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public bool activeSelf { get; internal set; } = true;
 		public Transform transform => (Transform)components[0];
-		public GameObject gameObject => this;
 
 		public GameObject(string name = "New Game Object")
 		{
@@ -168,7 +167,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag => gameObject.tag;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 
 		public T GetComponentInParent<T>()

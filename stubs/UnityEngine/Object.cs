@@ -406,7 +406,9 @@ namespace UnityEngine
 			}
 		}
 
-		static List<MonoBehaviour> Behaviours() => objects.ToArray().SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList();
+		// Every component of type T in the scene, as it stands now.
+		internal static List<T> All<T>() => objects.ToArray().SelectMany(o => o.components).OfType<T>().ToList();
+		static List<MonoBehaviour> Behaviours() => All<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList();
 
 		internal static void Resume(MonoBehaviour b, IEnumerator routine)
 		{
@@ -436,7 +438,7 @@ namespace UnityEngine
 			{
 				Send(b, "Update");
 			}
-			foreach (MonoBehaviour b in objects.ToArray().SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => !b.destroyed).ToList())
+			foreach (MonoBehaviour b in All<MonoBehaviour>().Where(b => !b.destroyed))
 			{
 				foreach (var r in b.routines.ToArray())
 				{
@@ -446,7 +448,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			foreach (Animator a in objects.ToArray().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Animator>()).Where(a => a != null && a.enabled))
+			foreach (Animator a in All<Animator>().Where(a => a.isActiveAndEnabled))
 			{
 				foreach (MonoBehaviour b in a.gameObject.components.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList())
 				{

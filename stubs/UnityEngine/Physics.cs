@@ -93,7 +93,7 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-		static IEnumerable<Collider> Colliders() => Engine.objects.ToArray().SelectMany(o => o.components).OfType<Collider>().Where(c => c.live).ToList();
+		static List<Collider> Colliders() => Engine.All<Collider>().Where(c => c.live).ToList();
 
 		// The nearest hit along the ray; a shape that holds the start point is missed.
 		static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hit, float maxDistance, int layerMask)
@@ -107,8 +107,7 @@ namespace UnityEngine
 				bool inside = true;
 				for (int i = 0; i < 3; i++)
 				{
-					float o = i == 0 ? origin.x : i == 1 ? origin.y : origin.z, d = i == 0 ? direction.x : i == 1 ? direction.y : direction.z;
-					float a = i == 0 ? lo.x : i == 1 ? lo.y : lo.z, b = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
+					float o = origin[i], d = direction[i], a = lo[i], b = hi[i];
 					inside &= o > a && o < b;
 					if (Math.Abs(d) < 1e-8f)
 					{
@@ -138,8 +137,8 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			float dt = Time.deltaTime;
-			List<Collider> colliders = Colliders().ToList();
-			foreach (Rigidbody rb in Engine.objects.ToArray().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody>()).Where(r => r != null && !r.isKinematic))
+			List<Collider> colliders = Colliders();
+			foreach (Rigidbody rb in Engine.All<Rigidbody>().Where(r => !r.isKinematic && !r.destroyed && r.gameObject.activeInHierarchy))
 			{
 				if (rb.useGravity)
 				{
@@ -158,7 +157,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			foreach (NavMeshAgent agent in Engine.objects.ToArray().SelectMany(o => o.components).OfType<NavMeshAgent>().Where(a => a.isActiveAndEnabled && a.updatePosition && a.hasPath))
+			foreach (NavMeshAgent agent in Engine.All<NavMeshAgent>().Where(a => a.isActiveAndEnabled && a.updatePosition && a.hasPath))
 			{
 				Vector3 p = agent.transform.position, to = agent.destination - p;
 				to.y = 0;
@@ -169,7 +168,7 @@ namespace UnityEngine
 				}
 			}
 			var now = new HashSet<(Collider, Collider)>();
-			colliders = Colliders().ToList();
+			colliders = Colliders();
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				for (int j = i + 1; j < colliders.Count; j++)

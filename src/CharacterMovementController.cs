@@ -47,8 +47,8 @@ public class CharacterMovementController : MonoBehaviour
 
 		UpdateAnimations();
 		// Speed comes from how far the body actually moved this frame, so pushes and collisions
-		// count too, not just the commanded velocity.
-		float speed = Vector3.Magnitude(rb.position - oldPosition) / Time.deltaTime;
+		// count too, not just the commanded velocity; a frame with no time keeps the last speed.
+		float speed = Time.deltaTime > 0f ? Vector3.Magnitude(rb.position - oldPosition) / Time.deltaTime : currentSpeed;
 
 		// Smoothing at 5 per second; at 60 fps each frame moves about 8% of the way toward the
 		// measured speed.
@@ -78,7 +78,7 @@ public class CharacterMovementController : MonoBehaviour
 		// mesh edge and the path waits for a later call.
 		if (!nav.isOnNavMesh)
 		{
-			if (NavMesh.FindClosestEdge(rb.position, out navMeshHit, 0))
+			if (NavMesh.FindClosestEdge(rb.position, out navMeshHit, NavMesh.AllAreas))
 			{
 				rb.position = navMeshHit.position;
 			}
@@ -112,7 +112,8 @@ public class CharacterMovementController : MonoBehaviour
 		direction.y = 0f;
 		direction.Normalize();
 
-		Quaternion targetRotation = Quaternion.LookRotation(direction);
+		// A zero direction has no heading to turn to, so the body keeps its rotation.
+		Quaternion targetRotation = direction != Vector3.zero ? Quaternion.LookRotation(direction) : rb.rotation;
 		Quaternion newRotation = rb.rotation;
 
 		newRotation = Quaternion.RotateTowards(newRotation, targetRotation, groundTurnRate * Time.deltaTime);

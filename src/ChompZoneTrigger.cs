@@ -353,8 +353,10 @@ public class ChompZoneTrigger : MonoBehaviour {
 		Vector3 ejectDir = transform.rotation * Vector3.back + 2f*Vector3.up + Vector3.left*Random.Range(-2f, 2f);
 		ejectDir.Normalize();
 
-		// otherRb is used without a null test here, unlike above.
-		otherRb.velocity = ejectDir * ejectSpeed;
+		if (otherRb)
+		{
+			otherRb.velocity = ejectDir * ejectSpeed;
+		}
 
 		if (Time.time > nextBurpSoundTime)
 		{

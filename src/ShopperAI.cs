@@ -250,7 +250,7 @@ public class ShopperAI : MonoBehaviour {
 		UnityEngine.AI.NavMeshHit hit = new UnityEngine.AI.NavMeshHit();
 		// Snaps to the navmesh when a sample is found within 10 units; otherwise the raw point is
 		// kept.
-		if(UnityEngine.AI.NavMesh.SamplePosition(navPosition, out hit, 10, 0))
+		if(UnityEngine.AI.NavMesh.SamplePosition(navPosition, out hit, 10, UnityEngine.AI.NavMesh.AllAreas))
 		{
 			navPosition = hit.position;
 		}
@@ -279,7 +279,7 @@ public class ShopperAI : MonoBehaviour {
 		panic = false;
 		navPosition = transform.position + flatten (Random.onUnitSphere)*Random.Range (10f, 20f);
 		UnityEngine.AI.NavMeshHit hit = new UnityEngine.AI.NavMeshHit();
-		if(UnityEngine.AI.NavMesh.SamplePosition(navPosition, out hit,10,0	))
+		if(UnityEngine.AI.NavMesh.SamplePosition(navPosition, out hit,10,UnityEngine.AI.NavMesh.AllAreas	))
 		{
 			navPosition = hit.position;
 		}

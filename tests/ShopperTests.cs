@@ -134,6 +134,8 @@ public class ShopperTests : SceneTest
 		mover.GetComponent<Rigidbody>().velocity = new Vector3(0, -3, 0);
 		mover.Move(Vector3.right, 1, true);
 		Assert.Equal(-3, mover.GetComponent<Rigidbody>().velocity.y);
+		mover.Move(Vector3.zero, 0, false);
+		Near(Vector3.right, mover.transform.forward);
 	}
 
 	[Fact]
@@ -144,14 +146,24 @@ public class ShopperTests : SceneTest
 		GameObject walker = Store.Make("Walker");
 		NavMeshAgent agent = walker.AddComponent<NavMeshAgent>();
 		CharacterMovementController steered = walker.AddComponent<CharacterMovementController>();
+		steered.anim = walker.AddComponent<Animator>();
 		walker.SetActive(true);
 		Time.timeScale = 0.4f;
 		steered.MoveToNav(new Vector3(5, 0, 5));
 		mover.Move(Vector3.right, 1, true);
 		Assert.Equal(Vector3.zero, agent.destination);
 		Assert.Equal(Vector3.zero, mover.GetComponent<Rigidbody>().velocity);
+		Time.timeScale = 0;
+		Run(1);
 		Time.timeScale = 1;
 		steered.MoveToNav(new Vector3(5, 0, 5));
 		Assert.Equal(new Vector3(5, 0, 5), agent.destination);
+		Run(1);
+		Assert.False(float.IsNaN(mover.currentSpeed));
+		// An agent off the mesh has its body put back on the mesh.
+		agent.enabled = false;
+		walker.transform.position = new Vector3(1, 2, 1);
+		steered.MoveToNav(new Vector3(5, 0, 5));
+		Near(new Vector3(1, 0, 1), walker.transform.position);
 	}
 }

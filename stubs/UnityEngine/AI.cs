@@ -26,10 +26,13 @@ namespace UnityEngine.AI
 
 	public static class NavMesh
 	{
+		public const int AllAreas = -1;
+
+		// The plane is area 0, so a mask without bit 0 finds nothing.
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
 			hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0, sourcePosition.z) };
-			return System.Math.Abs(sourcePosition.y) <= maxDistance;
+			return (areaMask & 1) != 0 && System.Math.Abs(sourcePosition.y) <= maxDistance;
 		}
 
 		public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int areaMask) => SamplePosition(sourcePosition, out hit, float.MaxValue, areaMask);

@@ -108,7 +108,7 @@ public class ShopperAI : MonoBehaviour {
 			// sight.
 			if(doRaycast && Physics.Raycast(start, direction, out hit, scanRadius, detectionLayerMask))
 			{
-				if(hit.collider.gameObject.layer == 9)
+				if(hit.collider.gameObject.layer == Layers.PLAYER)
 				{
 					playerNearby = true;
 				}
@@ -279,7 +279,7 @@ public class ShopperAI : MonoBehaviour {
 		panic = false;
 		navPosition = transform.position + flatten (Random.onUnitSphere)*Random.Range (10f, 20f);
 		UnityEngine.AI.NavMeshHit hit = new UnityEngine.AI.NavMeshHit();
-		if(UnityEngine.AI.NavMesh.SamplePosition(navPosition, out hit,10,UnityEngine.AI.NavMesh.AllAreas	))
+		if(UnityEngine.AI.NavMesh.SamplePosition(navPosition, out hit,10,UnityEngine.AI.NavMesh.AllAreas))
 		{
 			navPosition = hit.position;
 		}

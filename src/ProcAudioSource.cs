@@ -20,7 +20,7 @@ public class ProcAudioSource : MonoBehaviour
 	/// </summary>
 	public AudioSource AudioSourceAtPosition(Vector3 position, AudioClip clip, float volume=1.0f, float pitch=1.0f)
 	{
-		AudioSource audioSource = (AudioSource)Object.Instantiate(
+		AudioSource audioSource = Object.Instantiate(
 			audioSourcePrefab,
 			position, Quaternion.identity);
 

@@ -32,7 +32,7 @@ public class FollowCam : MonoBehaviour
 
 	private Vector3 lastPosition;
 	private Quaternion zoomInRotation;
-	private Quaternion ZoomOutRotation;
+	private Quaternion zoomOutRotation;
 
 	private float speed;
 
@@ -41,7 +41,7 @@ public class FollowCam : MonoBehaviour
 
 		lastPosition = target.position;
 		zoomInRotation = Quaternion.Euler(zoomInAngle);
-		ZoomOutRotation = Quaternion.Euler(zoomOutAngle);
+		zoomOutRotation = Quaternion.Euler(zoomOutAngle);
 	}
 
 	/// <summary>
@@ -50,28 +50,26 @@ public class FollowCam : MonoBehaviour
 	void FixedUpdate() {
 		Vector3 targetPosition = target.position;
 		Vector3 deltaPosition = targetPosition - lastPosition;
-		Vector3 preposedVelocity = deltaPosition / Time.deltaTime;
+		Vector3 proposedVelocity = deltaPosition / Time.deltaTime;
 
-		velocity = Vector3.Lerp( velocity, preposedVelocity, 10 * Time.deltaTime );
+		velocity = Vector3.Lerp( velocity, proposedVelocity, 10 * Time.deltaTime );
 
-		float targetSpeed = preposedVelocity.magnitude;
-
-		speed = targetSpeed;
+		speed = proposedVelocity.magnitude;
 
 		// Zoom heads to 0 at minSpeed or below and 1 at maxSpeed or above.
 		zoom = Mathf.Lerp(zoom, Mathf.InverseLerp(minSpeed, maxSpeed, speed), zoomLerpRate*Time.deltaTime);
 
 		Vector3 oldPosition = this.transform.position;
 
-		Vector3 Focus = target.position + focusOffset;
+		Vector3 focus = target.position + focusOffset;
 
 
-		Vector3 Pos = Focus + Vector3.Lerp( zoomInOffset , zoomOutOffset, zoom);
+		Vector3 pos = focus + Vector3.Lerp( zoomInOffset , zoomOutOffset, zoom);
 
 		// Height alone trails slowly so jumps do not jolt the camera; horizontal follows exactly.
-		Pos.y = Mathf.Lerp( oldPosition.y, Pos.y, Time.deltaTime * yLerpRate );
+		pos.y = Mathf.Lerp( oldPosition.y, pos.y, Time.deltaTime * yLerpRate );
 
-		transform.position = Pos;
+		transform.position = pos;
 
 		lastPosition = target.position;
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 // adds each object to a dictionary object so they can easily be retrieved by name
-// instead of Game.Find(name), which is kind of expensive, do Cached.get(name)
+// instead of GameObject.Find(name), which is kind of expensive, do Cached.Get(name)
 public class Cached : MonoBehaviour {
 
 	// Use this for initialization
